@@ -1,0 +1,460 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+
+/// <summary>
+/// Supplies the main-menu list with musculoskeletal entries gathered from every MuscPCTargetData in
+/// the scene, and fills the range-of-motion detail view when such a row is picked.
+/// </summary>
+public class MuscPCMainMenuContentManager : MainMenuContentManager
+{
+	/// <summary>
+	/// Values double as the list item types that GetItemType returns and InitializeListItem casts
+	/// back, so the numbers must stay in step with both.
+	/// </summary>
+	private enum RowType
+	{
+		ANATOMY = 0,
+		BASIC_RANGE_OF_MOTION = 1,
+		COMPREHENSIVE_EXAM = 2,
+		ULTRASOUND = 3
+	}
+
+	private List<RowType> m_rootListRowTypes;
+
+	[SerializeField]
+	private ListScrollRect m_listScrollRect;
+
+	[SerializeField]
+	private MainMenuListItem m_listItemBasicRoM;
+
+	[SerializeField]
+	private MainMenuListItem m_listItemCompExam;
+
+	[SerializeField]
+	private MainMenuListItem m_listItemAnatomy;
+
+	[SerializeField]
+	private MainMenuListItem m_listItemUltrasound;
+
+	[SerializeField]
+	private Text m_listItemPrerenderer;
+
+	[SerializeField]
+	private RectTransform m_anatomyView;
+
+	[SerializeField]
+	private RectTransform m_basicRoMView;
+
+	[SerializeField]
+	private RectTransform m_comprehensiveExamView;
+
+	[SerializeField]
+	private RectTransform m_ultrasoundView;
+
+	[SerializeField]
+	private Text m_detailTitle;
+
+	[SerializeField]
+	private ScrollRect m_basicRoMScrollView;
+
+	[SerializeField]
+	private Image m_basicRoMThumb;
+
+	[SerializeField]
+	private Text m_basicRoMViewpoint;
+
+	[SerializeField]
+	private Text m_basicRoMDescription;
+
+	[SerializeField]
+	private Text m_actionMusclesTitle1;
+
+	[SerializeField]
+	private Text m_actionMuscles1;
+
+	[SerializeField]
+	private Text m_actionMusclesTitle2;
+
+	[SerializeField]
+	private Text m_actionMuscles2;
+
+	/// <summary>
+	/// Starts at -1 and is never assigned here, so no row is ever drawn as selected.
+	/// </summary>
+	private int m_selectedItemIndex = -1;
+
+	private List<global::MuscPCTargetData.DataObject> m_allDataObjects;
+
+	private MainMenuManager m_menuManager;
+
+	private Canvas m_menuCanvas;
+
+	private RectTransform m_listScrollRectTransform;
+
+	private RectTransform m_listItemPrerendererTransform;
+
+	private string m_currentMovieName;
+
+	private string m_currentMovieLink;
+
+	private VideoClip m_currentMovie;
+
+	public override void PlayMovie()
+	{
+		Application.OpenURL(m_currentMovieLink);
+	}
+
+	public override void Clear()
+	{
+	}
+
+	public override void ScreenDidResize()
+	{
+	}
+
+	private void Awake()
+	{
+		m_rootListRowTypes = new List<RowType>();
+		m_allDataObjects = new List<global::MuscPCTargetData.DataObject>();
+	}
+
+	private void Start()
+	{
+		m_menuManager = UnityEngine.Object.FindObjectOfType<MainMenuManager>();
+		m_menuCanvas = GetComponentInParent<Canvas>();
+		m_listScrollRectTransform = m_listScrollRect.GetComponent<RectTransform>();
+		m_listItemPrerendererTransform = m_listItemPrerenderer.GetComponent<RectTransform>();
+		m_anatomyView.gameObject.SetActive(value: false);
+		m_basicRoMView.gameObject.SetActive(value: false);
+		m_comprehensiveExamView.gameObject.SetActive(value: false);
+		m_ultrasoundView.gameObject.SetActive(value: false);
+		// Deferred briefly, likely so the MuscPCTargetData objects in the scene have finished
+		// their own setup before being read.
+		Invoke("GatherListData", 0.01f);
+	}
+
+	private void OnEnable()
+	{
+		// Throws if no ScreenResizeManager exists; OnDisable checks for null because the manager
+		// may already be gone at teardown.
+		UnityEngine.Object.FindObjectOfType<ScreenResizeManager>().RegisterObjectForResizeAlert(this);
+	}
+
+	private void OnDisable()
+	{
+		ScreenResizeManager screenResizeManager = UnityEngine.Object.FindObjectOfType<ScreenResizeManager>();
+		if (screenResizeManager != null)
+		{
+			screenResizeManager.RemoveObjectForResizeAlert(this);
+		}
+	}
+
+	private void GatherListData()
+	{
+		global::MuscPCTargetData[] array = UnityEngine.Object.FindObjectsOfType<global::MuscPCTargetData>();
+		global::MuscPCTargetData[] array2 = array;
+		foreach (global::MuscPCTargetData mPCTargetData in array2)
+		{
+			global::MuscPCTargetData.AnatomyObject anatomy = mPCTargetData.Anatomy;
+			// An empty ImageName means the target has no anatomy entry, so no row is added for it.
+			if (anatomy.ImageName.Length > 0)
+			{
+				anatomy.DisplayName = mPCTargetData.Name + ": Anatomy";
+				m_allDataObjects.Add(anatomy);
+			}
+			global::MuscPCTargetData.BasicRangeOfMotion[] basicRangesOfMotion = mPCTargetData.BasicRangesOfMotion;
+			foreach (global::MuscPCTargetData.BasicRangeOfMotion basicRangeOfMotion in basicRangesOfMotion)
+			{
+				basicRangeOfMotion.DisplayName = mPCTargetData.Name + ": " + basicRangeOfMotion.Name;
+				m_allDataObjects.Add(basicRangeOfMotion);
+			}
+			global::MuscPCTargetData.ComprehensiveExam[] comprehensiveExams = mPCTargetData.ComprehensiveExams;
+			foreach (global::MuscPCTargetData.ComprehensiveExam comprehensiveExam in comprehensiveExams)
+			{
+				comprehensiveExam.DisplayName = mPCTargetData.Name + ": " + comprehensiveExam.Name;
+				m_allDataObjects.Add(comprehensiveExam);
+			}
+			global::MuscPCTargetData.UltrasoundObject ultrasound = mPCTargetData.Ultrasound;
+			if (ultrasound.ImageName.Length > 0)
+			{
+				ultrasound.DisplayName = mPCTargetData.Name + ": Ultrasound";
+				m_allDataObjects.Add(ultrasound);
+			}
+		}
+		// Groups entries by target, with higher targets (larger world y) first, then sorts
+		// alphabetically within a target; "Knee: Anatomy" sorts before "Knee: Flexion".
+		m_allDataObjects.Sort(delegate(global::MuscPCTargetData.DataObject a, global::MuscPCTargetData.DataObject b)
+		{
+			if (a.Parent == b.Parent)
+			{
+				return a.DisplayName.CompareTo(b.DisplayName);
+			}
+			// Two distinct targets at the same y compare equal, so their entries can interleave in
+			// the list.
+			return b.Parent.transform.position.y.CompareTo(a.Parent.transform.position.y);
+		});
+	}
+
+	/// <summary>
+	/// Waits one frame so the layout has been rebuilt for the new content before scrolling back to
+	/// the top (1 is the top).
+	/// </summary>
+	private IEnumerator ResetScroll()
+	{
+		yield return null;
+		m_basicRoMScrollView.verticalNormalizedPosition = 1f;
+	}
+
+	/// <summary>
+	/// itemIndex must point at a BasicRangeOfMotion entry, or the cast throws InvalidCastException.
+	/// </summary>
+	private void LoadBasicRangeOfMotion(int itemIndex)
+	{
+		m_anatomyView.gameObject.SetActive(value: false);
+		m_basicRoMView.gameObject.SetActive(value: true);
+		m_ultrasoundView.gameObject.SetActive(value: false);
+		m_comprehensiveExamView.gameObject.SetActive(value: false);
+		StartCoroutine(ResetScroll());
+		global::MuscPCTargetData.BasicRangeOfMotion basicRangeOfMotion = (global::MuscPCTargetData.BasicRangeOfMotion)m_allDataObjects[itemIndex];
+		m_detailTitle.text = m_allDataObjects[itemIndex].DisplayName;
+		m_basicRoMDescription.text = basicRangeOfMotion.Description;
+		m_currentMovieName = basicRangeOfMotion.MovieName;
+		m_currentMovieLink = basicRangeOfMotion.YoutubeLink;
+		m_currentMovie = basicRangeOfMotion.Movie;
+		ConfigureMusclesOfAction(basicRangeOfMotion);
+		// Text must be laid out before the spacer pass reads character widths from the cached text
+		// generator.
+		Canvas.ForceUpdateCanvases();
+		AssignSpacersToParentText(m_detailTitle.transform.parent.GetComponent<Text>(), m_detailTitle);
+		AssignSpacersToParentText(m_basicRoMDescription.transform.parent.GetComponent<Text>(), m_basicRoMDescription);
+		m_basicRoMThumb.sprite = Resources.Load<Sprite>("Musculoskeletal ProConsult/Thumbnails/" + basicRangeOfMotion.ThumbnailName);
+		m_menuManager.ShowDetail();
+	}
+
+	/// <summary>
+	/// With no muscles, m_actionMuscles1 keeps the text from the previous entry; with one title the
+	/// second title box is shown while the first is hidden.
+	/// </summary>
+	private void ConfigureMusclesOfAction(global::MuscPCTargetData.BasicRangeOfMotion rom)
+	{
+		if (rom.MusclesOfAction.Length > 0)
+		{
+			string text = rom.MusclesOfAction[0];
+			for (int i = 1; i < rom.MusclesOfAction.Length; i++)
+			{
+				text = text + "\n" + rom.MusclesOfAction[i];
+			}
+			m_actionMuscles1.text = text;
+		}
+		switch (rom.MusclesOfActionTitles.Length)
+		{
+		case 0:
+			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(value: false);
+			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(value: false);
+			m_actionMuscles2.transform.parent.gameObject.SetActive(value: false);
+			break;
+		case 1:
+			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(value: false);
+			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(value: true);
+			m_actionMuscles2.transform.parent.gameObject.SetActive(value: false);
+			m_actionMusclesTitle1.text = rom.MusclesOfActionTitles[0];
+			break;
+		case 2:
+			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(value: true);
+			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(value: true);
+			m_actionMuscles2.transform.parent.gameObject.SetActive(value: true);
+			m_actionMusclesTitle1.text = rom.MusclesOfActionTitles[0];
+			m_actionMusclesTitle2.text = rom.MusclesOfActionTitles[1];
+			if (rom.MusclesOfActionExtra.Length > 0)
+			{
+				string text2 = rom.MusclesOfActionExtra[0];
+				for (int j = 1; j < rom.MusclesOfActionExtra.Length; j++)
+				{
+					text2 = text2 + "\n" + rom.MusclesOfActionExtra[j];
+				}
+				m_actionMuscles2.text = text2;
+			}
+			break;
+		}
+		Canvas.ForceUpdateCanvases();
+		// Spacer pass runs on every box, but boxes hidden by the switch are skipped inside
+		// AssignSpacersToParentText.
+		AssignSpacersToParentText(m_actionMusclesTitle1.transform.parent.GetComponent<Text>(), m_actionMusclesTitle1);
+		AssignSpacersToParentText(m_actionMusclesTitle2.transform.parent.GetComponent<Text>(), m_actionMusclesTitle2);
+		AssignSpacersToParentText(m_actionMuscles1.transform.parent.GetComponent<Text>(), m_actionMuscles1);
+		AssignSpacersToParentText(m_actionMuscles2.transform.parent.GetComponent<Text>(), m_actionMuscles2);
+	}
+
+	/// <summary>
+	/// Fills parent with one "_" per line that child's text wraps to, so an auto-sized parent grows
+	/// to fit the child. E.g. two lines in the child give "_\n_".
+	/// </summary>
+	private void AssignSpacersToParentText(Text parent, Text child)
+	{
+		if (!parent.gameObject.activeSelf || !child.gameObject.activeSelf)
+		{
+			return;
+		}
+		List<float> list = new List<float>();
+		float num = 0f;
+		for (int i = 0; i < child.text.Length; i++)
+		{
+			// Widths are in canvas pixels, so they are divided by the scale factor to get layout
+			// units.
+			num += (float)child.cachedTextGenerator.characters[i].charWidth / m_menuCanvas.scaleFactor;
+			if (child.text[i] == ' ')
+			{
+				list.Add(num);
+				num = 0f;
+			}
+			else if (child.text[i] == '\n')
+			{
+				list.Add(num);
+				list.Add(-1f);
+				num = 0f;
+			}
+		}
+		list.Add(num);
+		int num2 = 0;
+		float num3 = 0f;
+		float num4 = parent.GetComponent<RectTransform>().rect.width / child.GetComponent<RectTransform>().localScale.x;
+		for (int j = 0; j < list.Count; j++)
+		{
+			// -1 marks an explicit newline and always starts a new line; otherwise a word that
+			// does not fit on the current line wraps.
+			if (list[j] == -1f || num3 + list[j] > num4)
+			{
+				num2++;
+				num3 = 0f;
+			}
+			num3 += list[j];
+		}
+		string text = "_";
+		for (int k = 0; k < num2; k++)
+		{
+			text += "\n_";
+		}
+		parent.text = text;
+	}
+
+	/// <summary>
+	/// Only range-of-motion rows get their text filled; the other row types are returned as
+	/// created.
+	/// </summary>
+	public override GameObject GetListItem(int itemIndex, int itemType, GameObject obj)
+	{
+		if (obj == null)
+		{
+			obj = InitializeListItem(itemType);
+		}
+		switch (itemType)
+		{
+		case 0:
+			break;
+		case 1:
+			obj.GetComponent<MuscPCMainMenuListItemBasicRoM>().UpdateItem(m_allDataObjects[itemIndex].DisplayName, numLinesForItem(m_allDataObjects[itemIndex].DisplayName), itemIndex, itemIndex == m_selectedItemIndex);
+			break;
+		case 2:
+			break;
+		case 3:
+			break;
+		}
+		return obj;
+	}
+
+	public override int GetItemCount()
+	{
+		return m_allDataObjects.Count;
+	}
+
+	/// <summary>
+	/// Unknown data types fall back to the anatomy row type.
+	/// </summary>
+	public override int GetItemType(int position)
+	{
+		global::MuscPCTargetData.DataObject dataObject = m_allDataObjects[position];
+		switch (dataObject.DataType)
+		{
+		case global::MuscPCTargetData.DataObjectType.ANATOMY:
+			return 0;
+		case global::MuscPCTargetData.DataObjectType.BASIC_RANGE_OF_MOTION:
+			return 1;
+		case global::MuscPCTargetData.DataObjectType.COMPREHENSIVE_EXAM:
+			return 2;
+		case global::MuscPCTargetData.DataObjectType.ULTRASOUND:
+			return 3;
+		default:
+			return 0;
+		}
+	}
+
+	private GameObject InitializeListItem(int itemType)
+	{
+		GameObject result = null;
+		switch ((RowType)itemType)
+		{
+		case RowType.ANATOMY:
+			result = UnityEngine.Object.Instantiate(m_listItemAnatomy.gameObject);
+			break;
+		case RowType.BASIC_RANGE_OF_MOTION:
+			result = UnityEngine.Object.Instantiate(m_listItemBasicRoM.gameObject);
+			result.GetComponent<MuscPCMainMenuListItemBasicRoM>().Init(LoadBasicRangeOfMotion);
+			break;
+		case RowType.COMPREHENSIVE_EXAM:
+			result = UnityEngine.Object.Instantiate(m_listItemCompExam.gameObject);
+			break;
+		case RowType.ULTRASOUND:
+			result = UnityEngine.Object.Instantiate(m_listItemUltrasound.gameObject);
+			break;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Estimates how many lines a title wraps to in the list by laying it out in a hidden prerender
+	/// Text and wrapping word by word.
+	/// </summary>
+	private int numLinesForItem(string inputText)
+	{
+		m_listItemPrerenderer.text = inputText;
+		Canvas.ForceUpdateCanvases();
+		List<float> list = new List<float>();
+		float num = 0f;
+		for (int i = 0; i < inputText.Length; i++)
+		{
+			if (inputText[i] == ' ')
+			{
+				list.Add(num);
+				num = 0f;
+				// A space is kept as its own unit so it can wrap onto the next line rather than
+				// join either word.
+				list.Add((float)m_listItemPrerenderer.cachedTextGenerator.characters[i].charWidth / m_menuCanvas.scaleFactor);
+			}
+			else
+			{
+				num += (float)m_listItemPrerenderer.cachedTextGenerator.characters[i].charWidth / m_menuCanvas.scaleFactor;
+			}
+		}
+		list.Add(num);
+		int num2 = 0;
+		float num3 = 0f;
+		// The 40 units taken off the list width are the room the row keeps for its text; e.g. a
+		// 400-wide list leaves 360 at scale 1.
+		float num4 = (m_listScrollRectTransform.rect.width - 40f) / m_listItemPrerendererTransform.localScale.x;
+		for (int j = 0; j < list.Count; j++)
+		{
+			if (num3 + list[j] > num4)
+			{
+				num2++;
+				num3 = 0f;
+			}
+			num3 += list[j];
+		}
+		// A title that never wraps still fills one line.
+		return num2 + 1;
+	}
+}
