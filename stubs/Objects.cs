@@ -208,6 +208,11 @@ namespace UnityEngine
 			return m_components.OfType<T>().FirstOrDefault();
 		}
 
+		public T[] GetComponents<T>()
+		{
+			return m_components.OfType<T>().ToArray();
+		}
+
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = m_transform; t != null; t = t.parent)
