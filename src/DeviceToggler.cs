@@ -57,6 +57,8 @@ public class DeviceToggler : MonoBehaviour {
 		} else {
 			//let it rotate...
 		}
+
+		StartCoroutine(CheckFramerate());
 	}
 
 
@@ -123,6 +125,25 @@ public class DeviceToggler : MonoBehaviour {
 	}
 
 
+	// Marks the device as low-end, which also ends the framerate check, and swaps the restricted-device
+	// objects and scripts.
 	private void UseLowEndDeviceSettings() {
+		m_isUsingLowEndDevice = true;
+
+		foreach (GameObject obj in m_restrictedDeviceDisabledObjects) {
+			obj.SetActive(false);
+		}
+
+		foreach (MonoBehaviour script in m_restrictedDeviceDisabledScripts) {
+			script.enabled	= false;
+		}
+
+		foreach (GameObject obj in m_restrictedDeviceEnabledObjects) {
+			obj.SetActive(true);
+		}
+
+		foreach (MonoBehaviour script in m_restrictedDeviceEnabledScripts) {
+			script.enabled	= true;
+		}
 	}
 }
