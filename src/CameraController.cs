@@ -164,6 +164,9 @@ public class CameraController : MonoBehaviour, IScreenResizeListener {
 	// The pan gesture rotates horizontally and pans vertically, keeping the vertical position
 	// within the allowed range.
 	private void PanGestureHandler(object sender, System.EventArgs e) {
+		// The model stays still behind an open window
+		if (m_windowsOpen > 0) { return; }
+
 		TransformGesture gesture		= (TransformGesture)sender;
 
 
@@ -223,6 +226,8 @@ public class CameraController : MonoBehaviour, IScreenResizeListener {
 
 	// Pinch gestures can only change the camera's distance to the target.
 	private void PinchGestureHandler(object sender, System.EventArgs e) {
+		if (m_windowsOpen > 0) { return; }
+
 		TransformGesture gesture		= (TransformGesture)sender;
 
 		// Clamp between 0 and 1.2, since we're dealing with a scale factor
