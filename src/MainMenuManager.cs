@@ -225,7 +225,7 @@ public class MainMenuManager : MonoBehaviour, IScreenResizeListener
         m_slideoverPanelRect.offsetMin = targetMin;
         m_slideoverPanelRect.offsetMax = targetMax;
 
-        m_slideoverPanelRect.gameObject.SetActive(true);
+        m_slideoverPanelRect.gameObject.SetActive(false);
         m_isAnimating = false;
     }
 
