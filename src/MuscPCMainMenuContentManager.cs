@@ -236,8 +236,8 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	}
 
 	/// <summary>
-	/// With no muscles, m_actionMuscles1 keeps the text from the previous entry; with one title the
-	/// second title box is shown while the first is hidden.
+	/// With no muscles, m_actionMuscles1 keeps the text from the previous entry; one title shows the
+	/// first title box only.
 	/// </summary>
 	private void ConfigureMusclesOfAction(global::MuscPCTargetData.BasicRangeOfMotion rom)
 	{
@@ -258,8 +258,8 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 			m_actionMuscles2.transform.parent.gameObject.SetActive(value: false);
 			break;
 		case 1:
-			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(value: false);
-			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(value: true);
+			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(value: true);
+			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(value: false);
 			m_actionMuscles2.transform.parent.gameObject.SetActive(value: false);
 			m_actionMusclesTitle1.text = rom.MusclesOfActionTitles[0];
 			break;
