@@ -83,7 +83,7 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	private Text m_actionMuscles2;
 
 	/// <summary>
-	/// Starts at -1 and is never assigned here, so no row is ever drawn as selected.
+	/// The picked range-of-motion row, drawn as selected; -1 while none is.
 	/// </summary>
 	private int m_selectedItemIndex = -1;
 
@@ -220,6 +220,8 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 		m_comprehensiveExamView.gameObject.SetActive(value: false);
 		StartCoroutine(ResetScroll());
 		global::MuscPCTargetData.BasicRangeOfMotion basicRangeOfMotion = (global::MuscPCTargetData.BasicRangeOfMotion)m_allDataObjects[itemIndex];
+		m_selectedItemIndex = itemIndex;
+		m_listScrollRect.RefreshContent();
 		m_detailTitle.text = m_allDataObjects[itemIndex].DisplayName;
 		m_basicRoMDescription.text = basicRangeOfMotion.Description;
 		m_currentMovieName = basicRangeOfMotion.MovieName;
