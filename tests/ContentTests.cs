@@ -84,6 +84,21 @@ public class ContentTests
 	}
 
 	[Fact]
+	public void MuscPCMenuShowsASingleMusclesTitleInTheFirstBoxAndMarksThePickedRow()
+	{
+		Session session = new Session("muscpc", "frames 3", "call RangeOfMotionItem[0] OnItemClicked", "frames 30",
+			"call Menu ShowRoot", "frames 30", "call RangeOfMotionItem[2] OnItemClicked", "frames 30");
+		Assert.True(session["MusclesTitle1Spacer"].activeSelf);
+		Assert.Equal("Hamstrings", session.Text("MusclesTitle1"));
+		Assert.False(session["MusclesTitle2Spacer"].activeSelf);
+		Assert.False(session["Muscles2Spacer"].activeSelf);
+
+		Color pressed = new Color(0.78f, 0.78f, 0.78f, 1f);
+		Assert.Equal(new[] { Color.white, Color.white, pressed },
+			Enumerable.Range(0, 3).Select(i => session.Get<Button>("RangeOfMotionItem[" + i + "]").colors.normalColor).ToArray());
+	}
+
+	[Fact]
 	public void MuscPCPopupListsItsRangesOfMotionAndShowsThePickedOne()
 	{
 		Session session = new Session("muscpc", "frames 3", "call Popup PrepareForPopupOpen", "call Popup LoadDataIntoPopup Knee", "frames 1");

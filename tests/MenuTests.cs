@@ -101,5 +101,32 @@ public class MenuTests
 		session.Run("call Menu CloseCreditsHelp", "frames 30");
 		Assert.Equal(-667f, panel.offsetMin.y);
 		Assert.Equal(-667f, panel.offsetMax.y);
+		Assert.False(panel.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SlowFramesSwitchToLowEndModeWhereARowReachesTheDetailInOneFrame()
+	{
+		Session session = new Session("kinpc", "frames 200 10");
+		Assert.True(session.Get<DeviceToggler>("DeviceToggler").IsUsingLowEndDevice);
+		Assert.False(session["FullEffects"].activeSelf);
+		Assert.True(session["LowEndEffects"].activeSelf);
+
+		session.Run("call ListItem[0] OnItemClicked", "frames 1");
+		Assert.Equal(0f, session.Rect("DetailColumn").offsetMin.x);
+		Assert.Equal(-375f, session.Rect("RootColumn").offsetMin.x);
+		Assert.True(session["CloseButton"].activeSelf);
+
+		session.Run("frames 4 10");
+		Assert.True(session["BackButton"].activeSelf);
+		Assert.False(session["CloseButton"].activeSelf);
+	}
+
+	[Fact]
+	public void FastFramesKeepTheFullEffects()
+	{
+		Session session = new Session("kinpc", "frames 200 60");
+		Assert.False(session.Get<DeviceToggler>("DeviceToggler").IsUsingLowEndDevice);
+		Assert.True(session["FullEffects"].activeSelf);
 	}
 }

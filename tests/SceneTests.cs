@@ -32,6 +32,19 @@ public class SceneTests
 	}
 
 	[Fact]
+	public void TheModelStaysStillWhileTheMenuIsOpen()
+	{
+		Session session = new Session("kinpc", "frames 2", "call Menu ShowMainMenu", "touch OrbitGesture 300 600 400 700 0.5");
+		Assert.Equal(0f, session["Model"].transform.localEulerAngles.y);
+		Assert.Equal(0f, session["Model"].transform.localPosition.y);
+		Assert.Equal(-1.2f, session["MainCamera"].transform.localPosition.z, 3);
+
+		session.Run("call Menu HideMainMenu", "touch OrbitGesture 300 600 400 700 0.5");
+		Assert.Equal(303.75f, session["Model"].transform.localEulerAngles.y, 2);
+		Assert.Equal(-1.7f, session["MainCamera"].transform.localPosition.z, 3);
+	}
+
+	[Fact]
 	public void AnimatedViewsArriveAfterSevenTenthsOfASecondTurningTheShortWay()
 	{
 		Session session = new Session("lowerext", "frames 2", "touch OrbitGesture 300 600 400 600",
