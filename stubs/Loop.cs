@@ -189,7 +189,7 @@ namespace UnityEngine
 			}
 			WaitForSeconds wait = coroutine.m_routine.Current as WaitForSeconds;
 			coroutine.m_readyFrame = Time.frameCount + 1;
-			coroutine.m_readyTime = wait != null ? Time.time + wait.m_Seconds : 0f;
+			coroutine.m_readyTime = wait != null ? Time.time + wait.m_seconds : 0f;
 		}
 
 		/// <summary>

@@ -19,8 +19,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public readonly Type m_Type0;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public readonly Type m_requiredType;
+		public RequireComponent(Type requiredComponent) { m_requiredType = requiredComponent; }
 	}
 
 	public class Object
@@ -180,9 +180,9 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				if (GetComponent(required.m_Type0) == null)
+				if (GetComponent(required.m_requiredType) == null)
 				{
-					AddComponent(required.m_Type0);
+					AddComponent(required.m_requiredType);
 				}
 			}
 			Component component = AddComponentWithoutRequirements(type);
@@ -306,18 +306,18 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		[SerializeField] private bool m_Enabled = true;
+		[SerializeField] private bool m_enabled = true;
 
 		public bool enabled
 		{
-			get { return m_Enabled; }
+			get { return m_enabled; }
 			set
 			{
-				if (value == m_Enabled)
+				if (value == m_enabled)
 				{
 					return;
 				}
-				m_Enabled = value;
+				m_enabled = value;
 				if (value)
 				{
 					PlayerLoop.Activate(this);
@@ -329,15 +329,15 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return m_Enabled && m_gameObject.activeInHierarchy; } }
+		public bool isActiveAndEnabled { get { return m_enabled && m_gameObject.activeInHierarchy; } }
 	}
 
 	public class YieldInstruction { }
 
 	public sealed class WaitForSeconds : YieldInstruction
 	{
-		internal readonly float m_Seconds;
-		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+		internal readonly float m_seconds;
+		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -391,9 +391,9 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal Transform m_parent;
 		[NonSerialized] internal readonly List<Transform> m_children = new List<Transform>();
-		[SerializeField] private Vector3 m_LocalPosition;
-		[SerializeField] private Vector3 m_LocalScale = Vector3.one;
-		[SerializeField] private Vector3 m_LocalEulerAngles;
+		[SerializeField] private Vector3 m_localPosition;
+		[SerializeField] private Vector3 m_localScale = Vector3.one;
+		[SerializeField] private Vector3 m_localEulerAngles;
 
 		public Transform parent
 		{
@@ -425,14 +425,14 @@ namespace UnityEngine
 
 		public Vector3 localPosition
 		{
-			get { return m_LocalPosition; }
-			set { m_LocalPosition = value; }
+			get { return m_localPosition; }
+			set { m_localPosition = value; }
 		}
 
 		public Vector3 localScale
 		{
-			get { return m_LocalScale; }
-			set { m_LocalScale = value; }
+			get { return m_localScale; }
+			set { m_localScale = value; }
 		}
 
 		/// <summary>
@@ -440,8 +440,8 @@ namespace UnityEngine
 		/// </summary>
 		public Vector3 localEulerAngles
 		{
-			get { return new Vector3(Mathf.Repeat(m_LocalEulerAngles.x, 360f) % 360f, Mathf.Repeat(m_LocalEulerAngles.y, 360f) % 360f, Mathf.Repeat(m_LocalEulerAngles.z, 360f) % 360f); }
-			set { m_LocalEulerAngles = value; }
+			get { return new Vector3(Mathf.Repeat(m_localEulerAngles.x, 360f) % 360f, Mathf.Repeat(m_localEulerAngles.y, 360f) % 360f, Mathf.Repeat(m_localEulerAngles.z, 360f) % 360f); }
+			set { m_localEulerAngles = value; }
 		}
 
 		/// <summary>
@@ -449,7 +449,7 @@ namespace UnityEngine
 		/// </summary>
 		public Vector3 position
 		{
-			get { return m_parent == null ? m_LocalPosition : m_parent.position + m_LocalPosition; }
+			get { return m_parent == null ? m_localPosition : m_parent.position + m_localPosition; }
 		}
 	}
 

@@ -20,14 +20,14 @@ namespace UnityEngine.UI
 
 	public class Text : MonoBehaviour
 	{
-		[SerializeField] private string m_Text = string.Empty;
+		[SerializeField] private string m_text = string.Empty;
 		public Font font;
 		public int fontSize = 14;
 
 		public string text
 		{
-			get { return m_Text; }
-			set { m_Text = value ?? string.Empty; }
+			get { return m_text; }
+			set { m_text = value ?? string.Empty; }
 		}
 
 		/// <summary>
@@ -39,7 +39,7 @@ namespace UnityEngine.UI
 			get
 			{
 				Canvas canvas = GetComponentInParent<Canvas>();
-				UICharInfo[] characters = new UICharInfo[m_Text.Length];
+				UICharInfo[] characters = new UICharInfo[m_text.Length];
 				for (int i = 0; i < characters.Length; i++)
 				{
 					characters[i].charWidth = fontSize * 0.5f * (canvas != null ? canvas.scaleFactor : 1f);
