@@ -36,7 +36,6 @@ namespace UnityEngine
 		public static int height { get; set; }
 		public static float dpi { get; set; }
 		public static ScreenOrientation orientation { get; set; }
-		public static bool autorotateToPortrait { get; set; }
 		public static bool autorotateToPortraitUpsideDown { get; set; }
 		public static bool autorotateToLandscapeLeft { get; set; }
 		public static bool autorotateToLandscapeRight { get; set; }
@@ -72,7 +71,6 @@ namespace UnityEngine
 			Screen.height = screenHeight;
 			Screen.dpi = screenDpi;
 			Screen.orientation = ScreenOrientation.AutoRotation;
-			Screen.autorotateToPortrait = true;
 			Screen.autorotateToPortraitUpsideDown = true;
 			Screen.autorotateToLandscapeLeft = true;
 			Screen.autorotateToLandscapeRight = true;

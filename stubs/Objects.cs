@@ -149,7 +149,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_activeSelf; } }
 
 		public bool activeInHierarchy
@@ -395,11 +394,7 @@ namespace UnityEngine
 		[SerializeField] private Vector3 m_localScale = Vector3.one;
 		[SerializeField] private Vector3 m_localEulerAngles;
 
-		public Transform parent
-		{
-			get { return m_parent; }
-			set { SetParent(value); }
-		}
+		public Transform parent { get { return m_parent; } }
 
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
