@@ -36,6 +36,7 @@ public class MainMenuManager : MonoBehaviour, IScreenResizeListener
     private TouchScript.Gestures.TransformGestures.TransformGesture m_swipeBackGesture = null;
 
 	private IEnumerator m_animationCoroutine = null;
+	private IEnumerator m_slideoverCoroutine = null;
 	private bool m_isAnimating = false;
 	private bool m_isShowingDetail = false;
     /// <summary>
@@ -133,7 +134,7 @@ public class MainMenuManager : MonoBehaviour, IScreenResizeListener
         m_helpRoot.SetActive(true);
 
         m_isAnimating = true;
-        StartCoroutine(ShowSlideoverPanel());
+        StartSlideoverAnimation(ShowSlideoverPanel());
     }
 
     public void ShowCredits()
@@ -142,13 +143,26 @@ public class MainMenuManager : MonoBehaviour, IScreenResizeListener
         m_helpRoot.SetActive(false);
 
         m_isAnimating = true;
-        StartCoroutine(ShowSlideoverPanel());
+        StartSlideoverAnimation(ShowSlideoverPanel());
     }
 
     public void CloseCreditsHelp()
     {
         m_isAnimating = true;
-        StartCoroutine(DismissSlideoverPanel());
+        StartSlideoverAnimation(DismissSlideoverPanel());
+    }
+
+    /// <summary>
+    /// Stops the slide-over animation still running, so that it cannot undo the new one.
+    /// </summary>
+    private void StartSlideoverAnimation(IEnumerator animation)
+    {
+        if(m_slideoverCoroutine != null)
+        {
+            StopCoroutine(m_slideoverCoroutine);
+        }
+        m_slideoverCoroutine = animation;
+        StartCoroutine(m_slideoverCoroutine);
     }
 
     private IEnumerator ShowSlideoverPanel()
