@@ -59,10 +59,14 @@ public class MenuTests
 		Assert.Equal(0f, session.Rect("DetailColumn").offsetMin.x);
 		Assert.Equal(-375f, session.Rect("RootColumn").offsetMin.x);
 		Assert.Equal(0f, session.Rect("RootColumn").offsetMax.x);
+		Assert.True(session["BackButton"].activeSelf);
+		Assert.False(session["CloseButton"].activeSelf);
 
 		session.Run("call Menu ShowRoot", "frames 30");
 		Assert.Equal(375f, session.Rect("DetailColumn").offsetMin.x);
 		Assert.Equal(0f, session.Rect("RootColumn").offsetMin.x);
+		Assert.False(session["BackButton"].activeSelf);
+		Assert.True(session["CloseButton"].activeSelf);
 	}
 
 	[Fact]
@@ -101,6 +105,15 @@ public class MenuTests
 		session.Run("call Menu CloseCreditsHelp", "frames 30");
 		Assert.Equal(-667f, panel.offsetMin.y);
 		Assert.Equal(-667f, panel.offsetMax.y);
+		Assert.False(panel.gameObject.activeSelf);
+
+		session.Run("call Menu ShowHelp", "frames 30", "call Menu CloseCreditsHelp", "frames 5", "call Menu ShowCredits", "frames 40");
+		Assert.True(panel.gameObject.activeSelf);
+		Assert.Equal(0f, panel.offsetMin.y);
+		Assert.True(session["Credits"].activeSelf);
+
+		session.Run("call Menu ShowHelp", "frames 1", "call Menu CloseCreditsHelp", "frames 40");
+		Assert.Equal(-667f, panel.offsetMin.y);
 		Assert.False(panel.gameObject.activeSelf);
 	}
 
