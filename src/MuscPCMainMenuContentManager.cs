@@ -110,10 +110,14 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 
 	public override void Clear()
 	{
+		m_detailTitle.text = string.Empty;
+		m_basicRoMView.gameObject.SetActive(value: false);
 	}
 
 	public override void ScreenDidResize()
 	{
+		// The spacers are measured again a frame later, once the resized layout has settled.
+		StartCoroutine(DelayedReloadData());
 	}
 
 	private void Awake()
@@ -207,6 +211,18 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	{
 		yield return null;
 		m_basicRoMScrollView.verticalNormalizedPosition = 1f;
+	}
+
+	private IEnumerator DelayedReloadData()
+	{
+		yield return null;
+		if (m_selectedItemIndex != -1)
+		{
+			ConfigureMusclesOfAction((global::MuscPCTargetData.BasicRangeOfMotion)m_allDataObjects[m_selectedItemIndex]);
+			Canvas.ForceUpdateCanvases();
+			AssignSpacersToParentText(m_detailTitle.transform.parent.GetComponent<Text>(), m_detailTitle);
+			AssignSpacersToParentText(m_basicRoMDescription.transform.parent.GetComponent<Text>(), m_basicRoMDescription);
+		}
 	}
 
 	/// <summary>
