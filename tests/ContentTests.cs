@@ -81,6 +81,24 @@ public class ContentTests
 
 		session.Run("call MenuContent PlayMovie");
 		Assert.Contains("OpenURL: https://video.example/knee-flexion", session.Output.ToString());
+
+		session.Run("call Menu ShowMainMenu");
+		Assert.Equal("", session.Text("DetailTitle"));
+		Assert.False(session["RangeOfMotionView"].activeSelf);
+	}
+
+	[Fact]
+	public void MuscPCMenuMeasuresThePickedRangeOfMotionAgainOnAResizeWithoutLeavingTheRoot()
+	{
+		Session session = new Session("muscpc", "frames 3", "call RangeOfMotionItem[0] OnItemClicked", "frames 30");
+		Assert.Equal("_\n_", session.Text("DescriptionSpacer"));
+
+		session.Run("screen 1334 750", "frames 3");
+		Assert.Equal("_", session.Text("DescriptionSpacer"));
+
+		session.Run("screen 750 1334", "frames 3", "call Menu ShowRoot", "frames 30", "screen 760 1334", "frames 30");
+		Assert.Equal("_\n_", session.Text("DescriptionSpacer"));
+		Assert.Equal(0f, session.Rect("RootColumn").offsetMin.x);
 	}
 
 	[Fact]
