@@ -52,6 +52,7 @@ public class ContentTests
 		Assert.Equal("Biceps brachii\nBrachialis\nBrachioradialis", session.Text("PopupPrimeMovers"));
 		Assert.Equal("_\n_\n_", session.Text("PopupPrimeMoversSpacer"));
 		Assert.Equal("_\n_", session.Text("PopupMovableArmSpacer"));
+		Assert.Equal("_\n_", session.Text("PopupGoniometerAxisSpacer"));
 		Assert.Equal("0-150 degrees", session.Text("PopupRangeOfMotion"));
 
 		session.Run("call Popup PlayMovie");

@@ -17,6 +17,7 @@ public class MenuTests
 		Assert.Contains("Animator Menu: ShowMenu", session.Output.ToString());
 		Assert.Equal("", session.Text("DetailTitle"));
 		Assert.False(session["PlayMovieButton"].activeSelf);
+		Assert.False(session["RangeOfMotion"].activeInHierarchy);
 
 		session.Run("call Menu HideMainMenu", "frames 10");
 		Assert.Contains("Animator Menu: HideMenu", session.Output.ToString());
