@@ -66,9 +66,9 @@ public class ContentTests
 	public void MuscPCMenuListsRowsByHeightThenNameAndFillsARangeOfMotion()
 	{
 		Session session = new Session("muscpc", "frames 3");
-		Assert.Equal(new[] { "Shoulder: Abduction", "Anatomy", "Knee: Extension", "Knee: Flexion", "Comprehensive exam", "Ultrasound" }, Rows(session, "RowTitle"));
-		Assert.Equal(new[] { "RangeOfMotionItem", "AnatomyItem", "RangeOfMotionItem", "RangeOfMotionItem", "ExamItem", "UltrasoundItem" },
-			Enumerable.Range(0, 6).Select(i => session["ListContent"].transform.GetChild(i).gameObject.name).ToArray());
+		Assert.Equal(new[] { "Shoulder: Abduction", "Anatomy", "Knee: Extension", "Knee: Flexion", "Knee: Hyperextension", "Comprehensive exam", "Ultrasound" }, Rows(session, "RowTitle"));
+		Assert.Equal(new[] { "RangeOfMotionItem", "AnatomyItem", "RangeOfMotionItem", "RangeOfMotionItem", "RangeOfMotionItem", "ExamItem", "UltrasoundItem" },
+			Enumerable.Range(0, 7).Select(i => session["ListContent"].transform.GetChild(i).gameObject.name).ToArray());
 
 		session.Run("call RangeOfMotionItem[2] OnItemClicked", "frames 30");
 		Assert.Equal("Knee: Flexion", session.Text("DetailTitle"));
