@@ -70,6 +70,7 @@ public class AdaptableScreenSizeElement : MonoBehaviour, IScreenResizeListener
 	
 	Transform m_transform;
 	float m_realDPI;
+	float m_appliedScaleFactor = 1f;
 	
 	/// <summary>
 	/// Elements anchored to this one. They register themselves in their own Awake and are
@@ -121,8 +122,8 @@ public class AdaptableScreenSizeElement : MonoBehaviour, IScreenResizeListener
 	}
 	
 	/// <summary>
-	/// The DPI is applied on top of values that are already scaled, so calling this more than once
-	/// compounds the scale factor.
+	/// Sizes and offsets already hold the current DPI's scale, so only the change to the new DPI is
+	/// applied to them.
 	/// </summary>
 	public void ManualUpdateDPI(float newDPI) {
 		m_realDPI = newDPI;
@@ -144,12 +145,14 @@ public class AdaptableScreenSizeElement : MonoBehaviour, IScreenResizeListener
 			m_verticalAnchorObject.GetComponent<AdaptableScreenSizeElement>().AddVerticalDependency(this);
 		}
 		
-		// Screen.dpi can return 0 when the platform doesn't report it, which gives a zero scale
-		// factor and collapses absolute sizes and offsets to zero.
 		m_realDPI = Screen.dpi;
 		// Overwrites the 72 field initializer, so 163 is the reference density. For example, on a
 		// 326 DPI screen the factor is 2 and an absolute width of 100 points becomes 200 pixels.
 		m_defaultDPI = 163f;
+		// Screen.dpi is 0 when the platform doesn't report it; points are then taken as pixels.
+		if(m_realDPI == 0) {
+			m_realDPI = m_defaultDPI;
+		}
 		
 		m_transform = transform;
 		
@@ -166,16 +169,17 @@ public class AdaptableScreenSizeElement : MonoBehaviour, IScreenResizeListener
 	
 	/// <summary>
 	/// Scales absolute values directly. On a relative axis the value is a screen fraction, so only
-	/// its pixel clamp bounds are scaled. Each call multiplies again, so a call must happen only
-	/// once per actual DPI change.
+	/// its pixel clamp bounds are scaled. Values scaled by an earlier call are scaled by the change
+	/// of factor alone.
 	/// </summary>
 	void ConvertPointsToPixels() {
-		float ptToPxScaleFactor = m_realDPI/m_defaultDPI;
+		float ptToPxScaleFactor = m_realDPI/m_defaultDPI/m_appliedScaleFactor;
+		m_appliedScaleFactor = m_realDPI/m_defaultDPI;
 		if(m_sizeIsRelative.x) {
 			m_horizontalSizeBounds.min *= ptToPxScaleFactor;
 			m_horizontalSizeBounds.max *= ptToPxScaleFactor;
-			m_webHorizontalMin = 50f * ptToPxScaleFactor;
-			m_webHorizontalMax = 70f * ptToPxScaleFactor;
+			m_webHorizontalMin = 50f * m_appliedScaleFactor;
+			m_webHorizontalMax = 70f * m_appliedScaleFactor;
 		} else {
 			m_size.x *= ptToPxScaleFactor;
 		}
@@ -183,8 +187,8 @@ public class AdaptableScreenSizeElement : MonoBehaviour, IScreenResizeListener
 		if(m_sizeIsRelative.y) {
 			m_verticalSizeBounds.min *= ptToPxScaleFactor;
 			m_verticalSizeBounds.max *= ptToPxScaleFactor;
-			m_webVerticalMin = 50f * ptToPxScaleFactor;
-			m_webVerticalMax = 70f * ptToPxScaleFactor;
+			m_webVerticalMin = 50f * m_appliedScaleFactor;
+			m_webVerticalMax = 70f * m_appliedScaleFactor;
 		} else {
 			m_size.y *= ptToPxScaleFactor;
 		}

@@ -83,8 +83,28 @@ public class SceneTests
 		Assert.Equal(badge.localPosition.y, anchored.localPosition.y, 3);
 
 		float anchoredWidth = anchored.localScale.x;
+		session.Run("call AnchoredBadge ManualUpdateDPI 163");
+		Assert.Equal(anchoredWidth / 2, anchored.localScale.x, 3);
 		session.Run("call AnchoredBadge ManualUpdateDPI 326");
-		Assert.Equal(2 * anchoredWidth, anchored.localScale.x, 3);
+		Assert.Equal(anchoredWidth, anchored.localScale.x, 3);
+	}
+
+	[Fact]
+	public void AnElementWokenOnAScreenThatReportsNoDensityTakesItsPointsAsPixels()
+	{
+		PlayerLoop.Reset(750, 1334, 0f);
+		new GameObject("Resize").AddComponent<ScreenResizeManager>();
+		GameObject node = new GameObject("Element");
+		node.SetActive(false);
+		AdaptableScreenSizeElement element = node.AddComponent<AdaptableScreenSizeElement>();
+		element.m_screenCamera = new GameObject("Camera").AddComponent<Camera>();
+		element.m_screenCamera.transform.localPosition = new Vector3(0f, 0f, -1f);
+		element.m_size = new Vector2(0.5f, 100f);
+		element.m_sizeIsRelative = new AdaptableScreenSizeElement.VectorBool { x = true };
+		element.m_offsetIsRelative = new AdaptableScreenSizeElement.VectorBool();
+		element.m_horizontalSizeBounds = new AdaptableScreenSizeElement.MinMax();
+		node.SetActive(true);
+		Assert.Equal(375f / 100f, node.transform.localScale.x / node.transform.localScale.y, 3);
 	}
 
 	[Fact]
