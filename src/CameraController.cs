@@ -164,8 +164,8 @@ public class CameraController : MonoBehaviour, IScreenResizeListener {
 	// The pan gesture rotates horizontally and pans vertically, keeping the vertical position
 	// within the allowed range.
 	private void PanGestureHandler(object sender, System.EventArgs e) {
-		// The model stays still behind an open window
-		if (m_windowsOpen > 0) { return; }
+		// The model stays still behind an open window and while a view animation runs
+		if (m_windowsOpen > 0 || m_isAnimating) { return; }
 
 		TransformGesture gesture		= (TransformGesture)sender;
 
@@ -226,7 +226,7 @@ public class CameraController : MonoBehaviour, IScreenResizeListener {
 
 	// Pinch gestures can only change the camera's distance to the target.
 	private void PinchGestureHandler(object sender, System.EventArgs e) {
-		if (m_windowsOpen > 0) { return; }
+		if (m_windowsOpen > 0 || m_isAnimating) { return; }
 
 		TransformGesture gesture		= (TransformGesture)sender;
 
@@ -279,8 +279,6 @@ public class CameraController : MonoBehaviour, IScreenResizeListener {
 		m_currentCameraPosition			= m_cameraTransform.localPosition;
 		m_currentTargetPosition			= m_targetTransform.localPosition;
 		m_currentTargetRotation			= m_targetTransform.localEulerAngles;
-		// Gestures write the cached values while animating, so these are re-read from the
-		// transforms once it ends.
 		m_isAnimating					= false;
 	}
 }

@@ -52,6 +52,12 @@ public class SceneTests
 		Transform model = session["Model"].transform;
 		Assert.InRange(model.localEulerAngles.y, 304f, 360f);
 
+		Vector3 turning = model.localEulerAngles;
+		Vector3 zooming = session["MainCamera"].transform.localPosition;
+		session.Run("touch OrbitGesture 300 600 400 700 0.5");
+		Assert.Equal(turning, model.localEulerAngles);
+		Assert.Equal(zooming, session["MainCamera"].transform.localPosition);
+
 		session.Run("frames 33");
 		Assert.Equal(10f, model.localEulerAngles.y, 2);
 		Assert.Equal(0.2f, model.localPosition.y, 3);
