@@ -254,8 +254,7 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	}
 
 	/// <summary>
-	/// With no muscles, m_actionMuscles1 keeps the text from the previous entry; one title shows the
-	/// first title box only.
+	/// With no muscles the muscle boxes are emptied; one title shows the first title box only.
 	/// </summary>
 	private void ConfigureMusclesOfAction(global::MuscPCTargetData.BasicRangeOfMotion rom)
 	{
@@ -267,6 +266,10 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 				text = text + "\n" + rom.MusclesOfAction[i];
 			}
 			m_actionMuscles1.text = text;
+		}
+		else
+		{
+			m_actionMuscles1.text = string.Empty;
 		}
 		switch (rom.MusclesOfActionTitles.Length)
 		{
@@ -295,6 +298,10 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 					text2 = text2 + "\n" + rom.MusclesOfActionExtra[j];
 				}
 				m_actionMuscles2.text = text2;
+			}
+			else
+			{
+				m_actionMuscles2.text = string.Empty;
 			}
 			break;
 		}

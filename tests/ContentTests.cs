@@ -103,7 +103,7 @@ public class ContentTests
 	}
 
 	[Fact]
-	public void MuscPCMenuShowsASingleMusclesTitleInTheFirstBoxAndMarksThePickedRow()
+	public void MuscPCMenuShowsASingleMusclesTitleInTheFirstBoxMarksThePickedRowAndEmptiesTheMusclesOfARangeWithNone()
 	{
 		Session session = new Session("muscpc", "frames 3", "call RangeOfMotionItem[0] OnItemClicked", "frames 30",
 			"call Menu ShowRoot", "frames 30", "call RangeOfMotionItem[2] OnItemClicked", "frames 30");
@@ -115,6 +115,10 @@ public class ContentTests
 		Color pressed = new Color(0.78f, 0.78f, 0.78f, 1f);
 		Assert.Equal(new[] { Color.white, Color.white, pressed },
 			Enumerable.Range(0, 3).Select(i => session.Get<Button>("RangeOfMotionItem[" + i + "]").colors.normalColor).ToArray());
+
+		session.Run("call Menu ShowRoot", "frames 30", "call RangeOfMotionItem[3] OnItemClicked", "frames 30");
+		Assert.Equal("Knee: Hyperextension", session.Text("DetailTitle"));
+		Assert.Equal("", session.Text("Muscles1"));
 	}
 
 	[Fact]
