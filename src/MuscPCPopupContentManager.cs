@@ -150,6 +150,8 @@ public class MuscPCPopupContentManager : PopupContentManager {
 				ms1 += "\n" + rom.MusclesOfAction[i];
 			}
 			m_actionMuscles1.text = ms1;
+		} else {
+			m_actionMuscles1.text = string.Empty;
 		}
 
 
@@ -186,6 +188,8 @@ public class MuscPCPopupContentManager : PopupContentManager {
 					ms2 += "\n" + rom.MusclesOfActionExtra[i];
 				}
 				m_actionMuscles2.text = ms2;
+			} else {
+				m_actionMuscles2.text = string.Empty;
 			}
 
 			break;
