@@ -197,9 +197,9 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 			{
 				return a.DisplayName.CompareTo(b.DisplayName);
 			}
-			// Two distinct targets at the same y compare equal, so their entries can interleave in
-			// the list.
-			return b.Parent.transform.position.y.CompareTo(a.Parent.transform.position.y);
+			// Two distinct targets at the same y are kept apart by their instance IDs.
+			int num = b.Parent.transform.position.y.CompareTo(a.Parent.transform.position.y);
+			return (num != 0) ? num : a.Parent.GetInstanceID().CompareTo(b.Parent.GetInstanceID());
 		});
 	}
 

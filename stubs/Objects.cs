@@ -26,12 +26,16 @@ namespace UnityEngine
 	public class Object
 	{
 		[NonSerialized] private string m_name = string.Empty;
+		private static int s_lastInstanceID;
+		[NonSerialized] private readonly int m_instanceID = ++s_lastInstanceID;
 
 		public virtual string name
 		{
 			get { return m_name; }
 			set { m_name = value; }
 		}
+
+		public int GetInstanceID() { return m_instanceID; }
 
 		/// <summary>
 		/// Copies a GameObject (or a component's GameObject) with its children and components. Each
