@@ -258,7 +258,7 @@ public class LowerExtremetiesPopupContentManager : PopupContentManager
         {
             float progress = animationTime / animationDuration;
             // Each frame lerps from the current offset, not from the start, so the motion eases
-            // out. The final assignments snap the panes to the exact targets.
+            // out. The final assignments snap the panes and their alphas to the exact targets.
             m_rootPanel.offsetMin = Vector2.Lerp(m_rootPanel.offsetMin, leftEndingMin, progress);
             m_rootPanel.offsetMax = Vector2.Lerp(m_rootPanel.offsetMax, leftEndingMax, progress);
             
@@ -280,6 +280,9 @@ public class LowerExtremetiesPopupContentManager : PopupContentManager
         
         m_detailPanel.offsetMin = rightEndingMin;
         m_detailPanel.offsetMax = rightEndingMax;
+
+        m_rootCanvasGroup.alpha = leftTargetAlpha;
+        m_detailCanvasGroup.alpha = rightTargetAlpha;
     }
     
     /// <summary>

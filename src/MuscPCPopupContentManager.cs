@@ -313,6 +313,9 @@ public class MuscPCPopupContentManager : PopupContentManager {
 
 		m_detailPanel.offsetMin			= rightEndingMin;
 		m_detailPanel.offsetMax			= rightEndingMax;
+
+		m_rootCanvasGroup.alpha			= leftTargetAlpha;
+		m_detailCanvasGroup.alpha		= rightTargetAlpha;
 	}
 
 
