@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -87,7 +86,7 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	/// </summary>
 	private int m_selectedItemIndex = -1;
 
-	private List<global::MuscPCTargetData.DataObject> m_allDataObjects;
+	private List<MuscPCTargetData.DataObject> m_allDataObjects;
 
 	private MainMenuManager m_menuManager;
 
@@ -111,7 +110,7 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	public override void Clear()
 	{
 		m_detailTitle.text = string.Empty;
-		m_basicRoMView.gameObject.SetActive(value: false);
+		m_basicRoMView.gameObject.SetActive(false);
 	}
 
 	public override void ScreenDidResize()
@@ -123,19 +122,19 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	private void Awake()
 	{
 		m_rootListRowTypes = new List<RowType>();
-		m_allDataObjects = new List<global::MuscPCTargetData.DataObject>();
+		m_allDataObjects = new List<MuscPCTargetData.DataObject>();
 	}
 
 	private void Start()
 	{
-		m_menuManager = UnityEngine.Object.FindObjectOfType<MainMenuManager>();
+		m_menuManager = FindObjectOfType<MainMenuManager>();
 		m_menuCanvas = GetComponentInParent<Canvas>();
 		m_listScrollRectTransform = m_listScrollRect.GetComponent<RectTransform>();
 		m_listItemPrerendererTransform = m_listItemPrerenderer.GetComponent<RectTransform>();
-		m_anatomyView.gameObject.SetActive(value: false);
-		m_basicRoMView.gameObject.SetActive(value: false);
-		m_comprehensiveExamView.gameObject.SetActive(value: false);
-		m_ultrasoundView.gameObject.SetActive(value: false);
+		m_anatomyView.gameObject.SetActive(false);
+		m_basicRoMView.gameObject.SetActive(false);
+		m_comprehensiveExamView.gameObject.SetActive(false);
+		m_ultrasoundView.gameObject.SetActive(false);
 		// Deferred briefly, likely so the MuscPCTargetData objects in the scene have finished
 		// their own setup before being read.
 		Invoke("GatherListData", 0.01f);
@@ -145,12 +144,12 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	{
 		// Throws if no ScreenResizeManager exists; OnDisable checks for null because the manager
 		// may already be gone at teardown.
-		UnityEngine.Object.FindObjectOfType<ScreenResizeManager>().RegisterObjectForResizeAlert(this);
+		FindObjectOfType<ScreenResizeManager>().RegisterObjectForResizeAlert(this);
 	}
 
 	private void OnDisable()
 	{
-		ScreenResizeManager screenResizeManager = UnityEngine.Object.FindObjectOfType<ScreenResizeManager>();
+		ScreenResizeManager screenResizeManager = FindObjectOfType<ScreenResizeManager>();
 		if (screenResizeManager != null)
 		{
 			screenResizeManager.RemoveObjectForResizeAlert(this);
@@ -159,47 +158,43 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 
 	private void GatherListData()
 	{
-		global::MuscPCTargetData[] array = UnityEngine.Object.FindObjectsOfType<global::MuscPCTargetData>();
-		global::MuscPCTargetData[] array2 = array;
-		foreach (global::MuscPCTargetData mPCTargetData in array2)
+		foreach (MuscPCTargetData targetData in FindObjectsOfType<MuscPCTargetData>())
 		{
-			global::MuscPCTargetData.AnatomyObject anatomy = mPCTargetData.Anatomy;
+			MuscPCTargetData.AnatomyObject anatomy = targetData.Anatomy;
 			// An empty ImageName means the target has no anatomy entry, so no row is added for it.
 			if (anatomy.ImageName.Length > 0)
 			{
-				anatomy.DisplayName = mPCTargetData.Name + ": Anatomy";
+				anatomy.DisplayName = targetData.Name + ": Anatomy";
 				m_allDataObjects.Add(anatomy);
 			}
-			global::MuscPCTargetData.BasicRangeOfMotion[] basicRangesOfMotion = mPCTargetData.BasicRangesOfMotion;
-			foreach (global::MuscPCTargetData.BasicRangeOfMotion basicRangeOfMotion in basicRangesOfMotion)
+			foreach (MuscPCTargetData.BasicRangeOfMotion basicRangeOfMotion in targetData.BasicRangesOfMotion)
 			{
-				basicRangeOfMotion.DisplayName = mPCTargetData.Name + ": " + basicRangeOfMotion.Name;
+				basicRangeOfMotion.DisplayName = targetData.Name + ": " + basicRangeOfMotion.Name;
 				m_allDataObjects.Add(basicRangeOfMotion);
 			}
-			global::MuscPCTargetData.ComprehensiveExam[] comprehensiveExams = mPCTargetData.ComprehensiveExams;
-			foreach (global::MuscPCTargetData.ComprehensiveExam comprehensiveExam in comprehensiveExams)
+			foreach (MuscPCTargetData.ComprehensiveExam comprehensiveExam in targetData.ComprehensiveExams)
 			{
-				comprehensiveExam.DisplayName = mPCTargetData.Name + ": " + comprehensiveExam.Name;
+				comprehensiveExam.DisplayName = targetData.Name + ": " + comprehensiveExam.Name;
 				m_allDataObjects.Add(comprehensiveExam);
 			}
-			global::MuscPCTargetData.UltrasoundObject ultrasound = mPCTargetData.Ultrasound;
+			MuscPCTargetData.UltrasoundObject ultrasound = targetData.Ultrasound;
 			if (ultrasound.ImageName.Length > 0)
 			{
-				ultrasound.DisplayName = mPCTargetData.Name + ": Ultrasound";
+				ultrasound.DisplayName = targetData.Name + ": Ultrasound";
 				m_allDataObjects.Add(ultrasound);
 			}
 		}
 		// Groups entries by target, with higher targets (larger world y) first, then sorts
 		// alphabetically within a target; "Knee: Anatomy" sorts before "Knee: Flexion".
-		m_allDataObjects.Sort(delegate(global::MuscPCTargetData.DataObject a, global::MuscPCTargetData.DataObject b)
+		m_allDataObjects.Sort(delegate(MuscPCTargetData.DataObject a, MuscPCTargetData.DataObject b)
 		{
 			if (a.Parent == b.Parent)
 			{
 				return a.DisplayName.CompareTo(b.DisplayName);
 			}
 			// Two distinct targets at the same y are kept apart by their instance IDs.
-			int num = b.Parent.transform.position.y.CompareTo(a.Parent.transform.position.y);
-			return (num != 0) ? num : a.Parent.GetInstanceID().CompareTo(b.Parent.GetInstanceID());
+			int heightOrder = b.Parent.transform.position.y.CompareTo(a.Parent.transform.position.y);
+			return (heightOrder != 0) ? heightOrder : a.Parent.GetInstanceID().CompareTo(b.Parent.GetInstanceID());
 		});
 	}
 
@@ -218,7 +213,7 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 		yield return null;
 		if (m_selectedItemIndex != -1)
 		{
-			ConfigureMusclesOfAction((global::MuscPCTargetData.BasicRangeOfMotion)m_allDataObjects[m_selectedItemIndex]);
+			ConfigureMusclesOfAction((MuscPCTargetData.BasicRangeOfMotion)m_allDataObjects[m_selectedItemIndex]);
 			Canvas.ForceUpdateCanvases();
 			AssignSpacersToParentText(m_detailTitle.transform.parent.GetComponent<Text>(), m_detailTitle);
 			AssignSpacersToParentText(m_basicRoMDescription.transform.parent.GetComponent<Text>(), m_basicRoMDescription);
@@ -230,12 +225,12 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	/// </summary>
 	private void LoadBasicRangeOfMotion(int itemIndex)
 	{
-		m_anatomyView.gameObject.SetActive(value: false);
-		m_basicRoMView.gameObject.SetActive(value: true);
-		m_ultrasoundView.gameObject.SetActive(value: false);
-		m_comprehensiveExamView.gameObject.SetActive(value: false);
+		m_anatomyView.gameObject.SetActive(false);
+		m_basicRoMView.gameObject.SetActive(true);
+		m_ultrasoundView.gameObject.SetActive(false);
+		m_comprehensiveExamView.gameObject.SetActive(false);
 		StartCoroutine(ResetScroll());
-		global::MuscPCTargetData.BasicRangeOfMotion basicRangeOfMotion = (global::MuscPCTargetData.BasicRangeOfMotion)m_allDataObjects[itemIndex];
+		MuscPCTargetData.BasicRangeOfMotion basicRangeOfMotion = (MuscPCTargetData.BasicRangeOfMotion)m_allDataObjects[itemIndex];
 		m_selectedItemIndex = itemIndex;
 		m_listScrollRect.RefreshContent();
 		m_detailTitle.text = m_allDataObjects[itemIndex].DisplayName;
@@ -256,16 +251,16 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	/// <summary>
 	/// With no muscles the muscle boxes are emptied; one title shows the first title box only.
 	/// </summary>
-	private void ConfigureMusclesOfAction(global::MuscPCTargetData.BasicRangeOfMotion rom)
+	private void ConfigureMusclesOfAction(MuscPCTargetData.BasicRangeOfMotion rom)
 	{
 		if (rom.MusclesOfAction.Length > 0)
 		{
-			string text = rom.MusclesOfAction[0];
+			string muscles = rom.MusclesOfAction[0];
 			for (int i = 1; i < rom.MusclesOfAction.Length; i++)
 			{
-				text = text + "\n" + rom.MusclesOfAction[i];
+				muscles += "\n" + rom.MusclesOfAction[i];
 			}
-			m_actionMuscles1.text = text;
+			m_actionMuscles1.text = muscles;
 		}
 		else
 		{
@@ -274,30 +269,30 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 		switch (rom.MusclesOfActionTitles.Length)
 		{
 		case 0:
-			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(value: false);
-			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(value: false);
-			m_actionMuscles2.transform.parent.gameObject.SetActive(value: false);
+			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(false);
+			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(false);
+			m_actionMuscles2.transform.parent.gameObject.SetActive(false);
 			break;
 		case 1:
-			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(value: true);
-			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(value: false);
-			m_actionMuscles2.transform.parent.gameObject.SetActive(value: false);
+			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(true);
+			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(false);
+			m_actionMuscles2.transform.parent.gameObject.SetActive(false);
 			m_actionMusclesTitle1.text = rom.MusclesOfActionTitles[0];
 			break;
 		case 2:
-			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(value: true);
-			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(value: true);
-			m_actionMuscles2.transform.parent.gameObject.SetActive(value: true);
+			m_actionMusclesTitle1.transform.parent.gameObject.SetActive(true);
+			m_actionMusclesTitle2.transform.parent.gameObject.SetActive(true);
+			m_actionMuscles2.transform.parent.gameObject.SetActive(true);
 			m_actionMusclesTitle1.text = rom.MusclesOfActionTitles[0];
 			m_actionMusclesTitle2.text = rom.MusclesOfActionTitles[1];
 			if (rom.MusclesOfActionExtra.Length > 0)
 			{
-				string text2 = rom.MusclesOfActionExtra[0];
-				for (int j = 1; j < rom.MusclesOfActionExtra.Length; j++)
+				string extraMuscles = rom.MusclesOfActionExtra[0];
+				for (int i = 1; i < rom.MusclesOfActionExtra.Length; i++)
 				{
-					text2 = text2 + "\n" + rom.MusclesOfActionExtra[j];
+					extraMuscles += "\n" + rom.MusclesOfActionExtra[i];
 				}
-				m_actionMuscles2.text = text2;
+				m_actionMuscles2.text = extraMuscles;
 			}
 			else
 			{
@@ -324,46 +319,46 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 		{
 			return;
 		}
-		List<float> list = new List<float>();
-		float num = 0f;
+		List<float> words = new List<float>();
+		float current = 0f;
 		for (int i = 0; i < child.text.Length; i++)
 		{
 			// Widths are in canvas pixels, so they are divided by the scale factor to get layout
 			// units.
-			num += (float)child.cachedTextGenerator.characters[i].charWidth / m_menuCanvas.scaleFactor;
+			current += child.cachedTextGenerator.characters[i].charWidth / m_menuCanvas.scaleFactor;
 			if (child.text[i] == ' ')
 			{
-				list.Add(num);
-				num = 0f;
+				words.Add(current);
+				current = 0f;
 			}
 			else if (child.text[i] == '\n')
 			{
-				list.Add(num);
-				list.Add(-1f);
-				num = 0f;
+				words.Add(current);
+				words.Add(-1f);
+				current = 0f;
 			}
 		}
-		list.Add(num);
-		int num2 = 0;
-		float num3 = 0f;
-		float num4 = parent.GetComponent<RectTransform>().rect.width / child.GetComponent<RectTransform>().localScale.x;
-		for (int j = 0; j < list.Count; j++)
+		words.Add(current);
+		int numLines = 0;
+		float currentTotal = 0f;
+		float maxWidth = parent.GetComponent<RectTransform>().rect.width / child.GetComponent<RectTransform>().localScale.x;
+		for (int i = 0; i < words.Count; i++)
 		{
 			// -1 marks an explicit newline and always starts a new line; otherwise a word that
 			// does not fit on the current line wraps.
-			if (list[j] == -1f || num3 + list[j] > num4)
+			if (words[i] == -1f || currentTotal + words[i] > maxWidth)
 			{
-				num2++;
-				num3 = 0f;
+				numLines++;
+				currentTotal = 0f;
 			}
-			num3 += list[j];
+			currentTotal += words[i];
 		}
-		string text = "_";
-		for (int k = 0; k < num2; k++)
+		string spacerString = "_";
+		for (int i = 0; i < numLines; i++)
 		{
-			text += "\n_";
+			spacerString += "\n_";
 		}
-		parent.text = text;
+		parent.text = spacerString;
 	}
 
 	/// <summary>
@@ -376,16 +371,16 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 		{
 			obj = InitializeListItem(itemType);
 		}
-		switch (itemType)
+		switch ((RowType)itemType)
 		{
-		case 0:
+		case RowType.ANATOMY:
 			break;
-		case 1:
+		case RowType.BASIC_RANGE_OF_MOTION:
 			obj.GetComponent<MuscPCMainMenuListItemBasicRoM>().UpdateItem(m_allDataObjects[itemIndex].DisplayName, numLinesForItem(m_allDataObjects[itemIndex].DisplayName), itemIndex, itemIndex == m_selectedItemIndex);
 			break;
-		case 2:
+		case RowType.COMPREHENSIVE_EXAM:
 			break;
-		case 3:
+		case RowType.ULTRASOUND:
 			break;
 		}
 		return obj;
@@ -401,19 +396,18 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	/// </summary>
 	public override int GetItemType(int position)
 	{
-		global::MuscPCTargetData.DataObject dataObject = m_allDataObjects[position];
-		switch (dataObject.DataType)
+		switch (m_allDataObjects[position].DataType)
 		{
-		case global::MuscPCTargetData.DataObjectType.ANATOMY:
-			return 0;
-		case global::MuscPCTargetData.DataObjectType.BASIC_RANGE_OF_MOTION:
-			return 1;
-		case global::MuscPCTargetData.DataObjectType.COMPREHENSIVE_EXAM:
-			return 2;
-		case global::MuscPCTargetData.DataObjectType.ULTRASOUND:
-			return 3;
+		case MuscPCTargetData.DataObjectType.ANATOMY:
+			return (int)RowType.ANATOMY;
+		case MuscPCTargetData.DataObjectType.BASIC_RANGE_OF_MOTION:
+			return (int)RowType.BASIC_RANGE_OF_MOTION;
+		case MuscPCTargetData.DataObjectType.COMPREHENSIVE_EXAM:
+			return (int)RowType.COMPREHENSIVE_EXAM;
+		case MuscPCTargetData.DataObjectType.ULTRASOUND:
+			return (int)RowType.ULTRASOUND;
 		default:
-			return 0;
+			return (int)RowType.ANATOMY;
 		}
 	}
 
@@ -423,17 +417,17 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 		switch ((RowType)itemType)
 		{
 		case RowType.ANATOMY:
-			result = UnityEngine.Object.Instantiate(m_listItemAnatomy.gameObject);
+			result = Instantiate(m_listItemAnatomy.gameObject);
 			break;
 		case RowType.BASIC_RANGE_OF_MOTION:
-			result = UnityEngine.Object.Instantiate(m_listItemBasicRoM.gameObject);
+			result = Instantiate(m_listItemBasicRoM.gameObject);
 			result.GetComponent<MuscPCMainMenuListItemBasicRoM>().Init(LoadBasicRangeOfMotion);
 			break;
 		case RowType.COMPREHENSIVE_EXAM:
-			result = UnityEngine.Object.Instantiate(m_listItemCompExam.gameObject);
+			result = Instantiate(m_listItemCompExam.gameObject);
 			break;
 		case RowType.ULTRASOUND:
-			result = UnityEngine.Object.Instantiate(m_listItemUltrasound.gameObject);
+			result = Instantiate(m_listItemUltrasound.gameObject);
 			break;
 		}
 		return result;
@@ -447,39 +441,39 @@ public class MuscPCMainMenuContentManager : MainMenuContentManager
 	{
 		m_listItemPrerenderer.text = inputText;
 		Canvas.ForceUpdateCanvases();
-		List<float> list = new List<float>();
-		float num = 0f;
+		List<float> widths = new List<float>();
+		float currentWord = 0f;
 		for (int i = 0; i < inputText.Length; i++)
 		{
 			if (inputText[i] == ' ')
 			{
-				list.Add(num);
-				num = 0f;
+				widths.Add(currentWord);
+				currentWord = 0f;
 				// A space is kept as its own unit so it can wrap onto the next line rather than
 				// join either word.
-				list.Add((float)m_listItemPrerenderer.cachedTextGenerator.characters[i].charWidth / m_menuCanvas.scaleFactor);
+				widths.Add(m_listItemPrerenderer.cachedTextGenerator.characters[i].charWidth / m_menuCanvas.scaleFactor);
 			}
 			else
 			{
-				num += (float)m_listItemPrerenderer.cachedTextGenerator.characters[i].charWidth / m_menuCanvas.scaleFactor;
+				currentWord += m_listItemPrerenderer.cachedTextGenerator.characters[i].charWidth / m_menuCanvas.scaleFactor;
 			}
 		}
-		list.Add(num);
-		int num2 = 0;
-		float num3 = 0f;
+		widths.Add(currentWord);
+		int numSpacers = 0;
+		float currentX = 0f;
 		// The 40 units taken off the list width are the room the row keeps for its text; e.g. a
 		// 400-wide list leaves 360 at scale 1.
-		float num4 = (m_listScrollRectTransform.rect.width - 40f) / m_listItemPrerendererTransform.localScale.x;
-		for (int j = 0; j < list.Count; j++)
+		float maxWidth = (m_listScrollRectTransform.rect.width - 40f) / m_listItemPrerendererTransform.localScale.x;
+		for (int i = 0; i < widths.Count; i++)
 		{
-			if (num3 + list[j] > num4)
+			if (currentX + widths[i] > maxWidth)
 			{
-				num2++;
-				num3 = 0f;
+				numSpacers++;
+				currentX = 0f;
 			}
-			num3 += list[j];
+			currentX += widths[i];
 		}
 		// A title that never wraps still fills one line.
-		return num2 + 1;
+		return numSpacers + 1;
 	}
 }
