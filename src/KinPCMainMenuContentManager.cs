@@ -112,36 +112,36 @@ public class KinPCMainMenuContentManager : MainMenuContentManager
 	/// runs.
 	/// </summary>
 	void AssignSpacersToParentText(Text parent, Text child) {
-		List<float> charWidths = new List<float>();
+		List<float> wordWidths = new List<float>();
 		float currentWord = 0f;
 		for(int i=0; i<child.text.Length; i++) {
 			// The glyph width is in canvas pixels and is divided by scaleFactor to get layout
 			// units. This assumes the cached character count matches text.Length.
 			currentWord += child.cachedTextGenerator.characters[i].charWidth/m_menuCanvas.scaleFactor;
 			if(child.text[i]==' ') {
-				charWidths.Add(currentWord);
+				wordWidths.Add(currentWord);
 				currentWord = 0f;
 			}else if(child.text[i]=='\n') {
-				charWidths.Add(currentWord);
+				wordWidths.Add(currentWord);
 				// The -1 entry marks a forced line break for the loop below.
-				charWidths.Add(-1);
+				wordWidths.Add(-1);
 				currentWord = 0f;
 			}
 		}
 		
-		charWidths.Add(currentWord);
+		wordWidths.Add(currentWord);
 		
 		int numSpacers = 0;
 		float currentX = 0f;
 		float maxWidth = parent.GetComponent<RectTransform>().rect.width/child.GetComponent<RectTransform>().localScale.x;
-		for(int i=0; i<charWidths.Count; i++) {
+		for(int i=0; i<wordWidths.Count; i++) {
 			// For example, with a maximum width of 100 and words of 60, 50 and 30, the second word
 			// wraps, giving 1 spacer and 2 "_" lines in the parent.
-			if(charWidths[i] == -1 || currentX + charWidths[i] > maxWidth) {
+			if(wordWidths[i] == -1 || currentX + wordWidths[i] > maxWidth) {
 				numSpacers++;
 				currentX = 0;
 			}
-			currentX += charWidths[i];
+			currentX += wordWidths[i];
 		}
 		
 		string spacerString = "_";
@@ -215,7 +215,7 @@ public class KinPCMainMenuContentManager : MainMenuContentManager
 	{
 		if (obj == null) 
 		{
-			obj = (GameObject)GameObject.Instantiate(m_listItemPrefab.gameObject);
+			obj = GameObject.Instantiate(m_listItemPrefab.gameObject);
 			obj.GetComponent<KinPCMainMenuListItem>().Init(OnRootListItemClicked);
 		}
 
@@ -234,27 +234,27 @@ public class KinPCMainMenuContentManager : MainMenuContentManager
 		m_listItemPrerenderer.text = inputText;
 		Canvas.ForceUpdateCanvases();
 
-		List<float> charWidths = new List<float>();
+		List<float> wordWidths = new List<float>();
 		float currentWord = 0f;
 		for(int i=0; i<inputText.Length; i++) {
 			currentWord += m_listItemPrerenderer.cachedTextGenerator.characters[i].charWidth/m_menuCanvas.scaleFactor;
 			if(inputText[i]==' ') {
-				charWidths.Add(currentWord);
+				wordWidths.Add(currentWord);
 				currentWord = 0f;
 			}
 		}
 		
-		charWidths.Add(currentWord);
+		wordWidths.Add(currentWord);
 		
 		int numSpacers = 0;
 		float currentX = 0f;
 		float maxWidth = (m_listScrollRectTransform.rect.width-40)/m_listItemPrerendererTransform.localScale.x;
-		for(int i=0; i<charWidths.Count; i++) {
-			if(currentX + charWidths[i] > maxWidth) {
+		for(int i=0; i<wordWidths.Count; i++) {
+			if(currentX + wordWidths[i] > maxWidth) {
 				numSpacers++;
 				currentX = 0;
 			}
-			currentX += charWidths[i];
+			currentX += wordWidths[i];
 		}
 
 		return numSpacers+1;
