@@ -267,13 +267,12 @@ public class MainMenuManager : MonoBehaviour, IScreenResizeListener
     /// </summary>
     private void Start()
     {
-		RectTransform navBarRect = m_navBarRect;
-		Vector2 offsetMax = navBarRect.offsetMax;
+		Vector2 offsetMax = m_navBarRect.offsetMax;
 		offsetMax.y -= 20.0f;
-		navBarRect.offsetMax = offsetMax;
-		Vector2 offsetMin = navBarRect.offsetMin;
+		m_navBarRect.offsetMax = offsetMax;
+		Vector2 offsetMin = m_navBarRect.offsetMin;
 		offsetMin.y -= 20.0f;
-		navBarRect.offsetMin = offsetMin;
+		m_navBarRect.offsetMin = offsetMin;
 
 		RectTransform creditsRootRect = m_creditsRoot.GetComponent<RectTransform>();
 		offsetMax = creditsRootRect.offsetMax;
