@@ -11,8 +11,8 @@ using UnityEngine.Video;
 public class MuscPCMainMenuContentManager : MainMenuContentManager
 {
 	/// <summary>
-	/// Values double as the list item types that GetItemType returns and InitializeListItem casts
-	/// back, so the numbers must stay in step with both.
+	/// Values double as the list item types that GetItemType returns and GetListItem and
+	/// InitializeListItem cast back.
 	/// </summary>
 	private enum RowType
 	{
